@@ -893,7 +893,7 @@ public class GameManager : MonoBehaviour
                 {
                     GameObject.Find("healsfx").GetComponent<AudioSource>().Play();
                     GameObject[] goToHeal = GameObject.FindGameObjectsWithTag("Player");
-                    GameObject go = Instantiate(heallight, goToHeal[1].transform.position, Quaternion.identity);
+                    GameObject go = Instantiate(heallight, goToHeal[0].transform.position, Quaternion.identity);
                     Destroy(go, 3.5f);
                     foreach (GameObject gos in goToHeal)
                     {
