@@ -38,7 +38,7 @@ namespace UnityEngine
     {
         public GameObject gameObject;
         public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+        public string tag { get { return gameObject.tag; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 
         internal Component CloneTo(GameObject owner)
@@ -256,11 +256,10 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public bool isPlaying;
-        public AudioClip lastShot;
         bool paused;
 
         public void Play() { isPlaying = true; paused = false; }
-        public void PlayOneShot(AudioClip clip) { lastShot = clip; }
+        public void PlayOneShot(AudioClip clip) { }
         public void Pause() { paused = isPlaying; isPlaying = false; }
         public void UnPause() { isPlaying |= paused; paused = false; }
     }
