@@ -26,6 +26,8 @@ public static class BattleScene
 {
     public const int BuildIndex = 1;
     const float FrameLength = 1 / 30f;
+    // GameManager's own public fields, as the scene file fills them.
+    static readonly FieldInfo[] fields = typeof(GameManager).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
 
     // The UI that the scene shows at first; the other UI objects start hidden until the code opens them.
     static readonly string[] shown = { "infernaryPanel", "infernaryOrc", "possibleGoldPanel", "possibleTroopsPanel",
@@ -69,7 +71,7 @@ public static class BattleScene
         {
             ui[name] = new GameObject(name);
         }
-        foreach (FieldInfo f in typeof(GameManager).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+        foreach (FieldInfo f in fields)
         {
             if (f.FieldType == typeof(GameObject) || f.FieldType == typeof(Text))
             {
@@ -195,7 +197,7 @@ public static class BattleScene
     {
         List<string> lines = new List<string>();
         List<string> objects = new List<string>();
-        foreach (FieldInfo f in typeof(GameManager).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+        foreach (FieldInfo f in fields)
         {
             object v = f.GetValue(GameManager.instance);
             Text text = v as Text;

@@ -30,7 +30,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+            return Engine.Live().SelectMany(g => g.components.OfType<T>()).ToArray();
         }
     }
 
@@ -319,7 +319,7 @@ namespace UnityEngine
             objects.RemoveAll(g => g.destroyed);
             MonoBehaviour[] running = Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled).ToArray();
             foreach (MonoBehaviour b in running.Where(b => !b.started)) { b.started = true; Send(b, "Start"); }
-            foreach (MonoBehaviour b in running) if (b.gameObject.activeInHierarchy) { Send(b, "Update"); }
+            foreach (MonoBehaviour b in running) if (b.gameObject.activeInHierarchy) Send(b, "Update");
             Input.tapped = false;
         }
     }

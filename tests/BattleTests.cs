@@ -14,10 +14,7 @@ public class BattleTests
     {
         PlayerPrefs.DeleteAll();
         AndroidJavaObject.calls.Clear();
-        foreach (string pref in prefs)
-        {
-            BattleScene.Run(pref);
-        }
+        Do(prefs);
         gm = BattleScene.Load();
     }
 
