@@ -112,9 +112,9 @@ public class GameManager : MonoBehaviour
 
     private string[] missionnames = { "任务1：开始", "任务2：复仇", "任务3：愤怒", "任务4：战斗", "任务5：前进",
    "任务6：围攻", "任务7：部落", "任务8：为了胜利", "任务9：地狱", "任务10：黑暗萨满",
-   "任务11：新大陆", "任务12：抵抗", "任务13：死亡雪山", "任务13：力量", "任务15：皇冠",
-   "任务16：箭雨", "任务17：挑战", "任务18：矛", "任务19：三角形", "任务2：龙", "任务21：愤怒",
-   "任务22：爬行", "任务23：更多", "任务23：呼救", "任务25：沉寂"};
+   "任务11：新大陆", "任务12：抵抗", "任务13：死亡雪山", "任务14：力量", "任务15：皇冠",
+   "任务16：箭雨", "任务17：挑战", "任务18：矛", "任务19：三角形", "任务20：龙", "任务21：愤怒",
+   "任务22：爬行", "任务23：更多", "任务24：呼救", "任务25：沉寂"};
     private string[] rusmissionnames = { "Миссия 1 : Разминка", "Миссия 2 : Месть", "Миссия 3 : Гнев", "Миссия 4 : Битва", "Миссия 5 : Март",
    "Миссия 6 : Осада", "Миссия 7 : Орда", "Миссия 8 : Победа ?", "Миссия 9 : Ад", "Миссия 10 : Темный Шаман",
    "Миссия 11 : Новые Земли", "Миссия 12 : Сопротивление", "Миссия 13 : Мертвый снег", "Миссия 14 : Сила", "Миссия 15 : корона",
@@ -305,12 +305,10 @@ public class GameManager : MonoBehaviour
             possibleOrcs.text = orcsInField + "/" + sandbmaxTroops;
             if (PlayerPrefs.GetInt("Gift") != 10 || PlayerPrefs.GetInt("Coin") != 10)
             {
-                currentMoney = missionGold[currentMis] + PlayerPrefs.GetInt("nn");
                 canplay = true;
             }
             else
             {
-                currentMoney = missionGold[currentMis];
                 canplay = true;
             }
         }
@@ -320,7 +318,7 @@ public class GameManager : MonoBehaviour
            
             mouse = new Vector2(Input.mousePosition.x, (Screen.height - Input.mousePosition.y));
 
-            if (!EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            if (!EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
             {
 
                 if (myGameState == GameState.BeforePlay)
@@ -345,7 +343,7 @@ public class GameManager : MonoBehaviour
                         stmax = sandbmaxTroops + 2;
                     }
                     
-                    if (info.collider.tag != "blocker" && humanspawn == true)
+                    if (info.collider != null && info.collider.tag != "blocker" && humanspawn == true)
                     {                     
                        
      
@@ -379,7 +377,7 @@ public class GameManager : MonoBehaviour
                         }
 
                     }
-                    else if (info.collider.tag == "blocker" && humanspawn == false)
+                    else if (info.collider != null && info.collider.tag == "blocker" && humanspawn == false)
                     {
                        
                         if (spawntroop != null && orcCurrentMoney >= orcprices[currentTroop] && orcsInField < stmax)
@@ -387,7 +385,7 @@ public class GameManager : MonoBehaviour
                             
                             orcsInField++;
                             orcCurrentMoney -= orcprices[currentTroop];
-                            GameObject tr2 = Instantiate(spawntroop, pos, new Quaternion(0, 0, 0, 0));
+                            GameObject tr2 = Instantiate(spawntroop, pos, Quaternion.identity);
                             audioSource.PlayOneShot(pop);
                             
                         }

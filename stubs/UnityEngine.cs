@@ -226,6 +226,7 @@ namespace UnityEngine
         internal static bool tapped;
 
         public static bool GetMouseButtonDown(int button) { return tapped && button == 0; }
+        public static int touchCount { get { return tapped ? 1 : 0; } }
         public static Touch GetTouch(int index) { return new Touch { fingerId = index }; }
     }
 

@@ -180,9 +180,10 @@ public class BattleTests
     public void SandboxOrcsArePaidFromTheOrcGoldAndCapped()
     {
         Open("missions=0");
-        Do("OnEnemyTroopsSpawn 2", "tap 400 100", "tap 400 400", "wait 0.01");
+        Do("OnEnemyTroopsSpawn 2", "tap 400 100", "tap 400 400", "OnTroopsSpawn 8", "tap 300 100", "wait 0.01");
         Assert.Equal(1, Orcs);
         Shows("goldOrc: 3420 $");
+        Shows("money: 3370 $");
         Shows("possibleOrcs: 1/45");
         for (int i = 0; i < 50; i++)
         {
