@@ -358,7 +358,7 @@ public class GameManager : MonoBehaviour
                                 Debug.Log("___++_____" + prices[currentTroop]);
                                 Debug.Log("___--___" + currentMoney);
                                 money.text = currentMoney + " $";
-                                GameObject tr = Instantiate(spawntroop, pos, new Quaternion(0, 180, 0, 0));
+                                Instantiate(spawntroop, pos, new Quaternion(0, 180, 0, 0));
                                 audioSource.PlayOneShot(pop);
                             }
                         }
@@ -371,7 +371,7 @@ public class GameManager : MonoBehaviour
                                 
                                 troopsonField++;
                                 currentMoney -= prices[currentTroop];
-                                GameObject tr2 = Instantiate(spawntroop, pos, new Quaternion(0, 180, 0, 0));
+                                Instantiate(spawntroop, pos, new Quaternion(0, 180, 0, 0));
                                 audioSource.PlayOneShot(pop);
                             }
                         }
@@ -385,7 +385,7 @@ public class GameManager : MonoBehaviour
                             
                             orcsInField++;
                             orcCurrentMoney -= orcprices[currentTroop];
-                            GameObject tr2 = Instantiate(spawntroop, pos, Quaternion.identity);
+                            Instantiate(spawntroop, pos, Quaternion.identity);
                             audioSource.PlayOneShot(pop);
                             
                         }
