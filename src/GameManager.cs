@@ -554,8 +554,7 @@ public class GameManager : MonoBehaviour
             myGameState = GameState.Playing;
             touchpad.SetActive(true);
             pauseBtn.SetActive(true);
-            AI[] troops = FindObjectsOfType<AI>();
-            foreach (AI troop in troops)
+            foreach (AI troop in FindObjectsOfType<AI>())
             {
 
                 troop.Retarget();
